@@ -23,6 +23,7 @@ namespace DMProxyExample
             Console.WriteLine("JobID: {0}", client.JobID);
             Console.WriteLine("SessionID: {0}", client.SessionID);
             Console.WriteLine("MediaMsg: {0}", client.MediaMsg);
+            Console.WriteLine("FailureReason: {0}", client.FailureReason);
             Console.WriteLine("CompleteReq: {0}", client.CompleteReq());
             Console.WriteLine("FailureReason: {0}", client.FailureReason);
             return submitted;
