@@ -319,6 +319,8 @@ namespace DMProxyClient
             catch (XmlException xmlex)
             {
                 FailureReason = String.Format("Exception occurred: {0}", xmlex.Message);
+                outMsg = new byte[0];
+                return 0;
             }
             finally
             {
