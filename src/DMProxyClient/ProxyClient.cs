@@ -56,7 +56,7 @@ namespace DMProxyClient
                 if (rkSubKey != null)
                 {
                     // try to retrieve the value
-                    Object oValue = rkSubKey.GetValue("ClientCertificate"); // "ClientCertificate"
+                    Object oValue = rkSubKey.GetValue("ClientCertificate");
                     if (oValue != null)
                     {
                         // Convert object to string.
